@@ -21,36 +21,4 @@ namespace Elverex.AnyMap
         public Extent Extent { get; set; }
         public int MinZoom { get; set; }
     }
-
-    public class ChartGridLine
-    {
-        public float Ordinate { get; set; }
-        public string Text { get; set; }
-    }
-
-    public class ChartLine
-    {
-        public Color Color { get; set; }
-        /// <summary>
-        /// Points starts out null, so assign a list before adding chart points.
-        /// </summary>
-        public List<ChartPoint> Points { get; set; }
-    }
-
-    public class ColourSettings
-    {
-        public Color DialogTextButton { get; set; }
-        public Color TextEntry { get; set; }
-    }
-    public class ContextMenuEventArgs
-    {
-        public ContextMenuEventArgs(View anchor)
-        {
-            Anchor = anchor;
-        }
-        /// <summary>
-        /// Only the constructor sets the anchor.
-        /// </summary>
-        public View Anchor { get; private set; }
-    }
 }

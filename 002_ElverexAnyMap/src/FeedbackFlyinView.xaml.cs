@@ -44,6 +44,9 @@ namespace Elverex.AnyMap
 			var  layout = (PopupLayout)this.Parent;
 			await layout.SlideOut ();
 
+			layout.Children.Clear ();
+			layout.Children.Add(new LeaveFeedbackFlyinView{BackgroundColor = Color.White});
+			await layout.SlideDown ();
 		}
 
 

@@ -38,8 +38,11 @@ namespace Elverex.AnyMap
 			// Both entries share this handler, so the limit also covers the description. Oversized
 			// text is reverted to its previous value, not truncated.
 			if (e.NewTextValue.Length > MAXLEN_NAME)
+				// Restoring the old text raises TextChanged again with the shorter value.
 				((Entry)sender).Text = e.OldTextValue;
 		
+			// Checks the name entry whichever entry fired, so Save stays enabled only while the
+			// name has non-blank text.
 			if (string.IsNullOrWhiteSpace (WaypointName.Text))
 				SaveButton.IsEnabled = false;
 			else

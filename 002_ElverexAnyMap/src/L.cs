@@ -82,6 +82,11 @@ namespace Elverex.AnyMap
 							}
 						}
 					}
+				// The last entry has no EN-GB line after it, so it is stored here.
+				if (value0 != null)
+					_texts.Add(key, value0);
+				else if (value1 != null)
+					_texts.Add(key, value1);
 			}
 
 			// common strings

@@ -33,6 +33,7 @@ namespace Elverex.AnyMap
                 // The reset writes the field directly, so a shorter list moves back to the first
                 // option without raising SelectedIndexChanged. An empty list leaves the index at
                 // 0.
+                // A null list throws here.
                 if (_selectedIndex >= _options.Count)
                 {
                     _selectedIndex = 0;
@@ -61,6 +62,10 @@ namespace Elverex.AnyMap
             }
         }
 
+        /// <summary>
+        /// Call only after Options is set, because _options is null until then. With an empty list
+        /// both arrows dim, since 0 &lt; -1 is false.
+        /// </summary>
         public void UpdateDisplay()
         {
             if (_options.Count > 0)
@@ -79,6 +84,9 @@ namespace Elverex.AnyMap
             NextButton.Opacity = (_selectedIndex < _options.Count - 1) ? 1.0 : 0.4;
         }
 
+        /// <summary>
+        /// At either end a tap does nothing, with no click and no event.
+        /// </summary>
         private void OnNext(object sender, EventArgs e)
         {
             // The click plays only when the selection actually moves.

@@ -145,7 +145,7 @@ namespace Elverex.AnyMap {
                     _nextIndex = 0;
             }
 
-            if (Type == MapSourceType.TileWMS || Type == MapSourceType.WMS) {
+            if (Type == MapSourceType.TileWMS || Type == MapSourceType.ImageWMS) {
                 return GetWmsUrlForTile(WmsService.Default, _authorizedUrlTemplates[i], x, y, z);
             }
 

@@ -27,7 +27,7 @@ namespace Elverex.AnyMap {
                     _nextIndex = 0;
             }
 
-            if (SourceType == MapSourceType.TileWMS || SourceType == MapSourceType.WMS) {
+            if (SourceType == MapSourceType.TileWMS || SourceType == MapSourceType.ImageWMS) {
                 return _mapSource.GetWmsUrlForTile(WmsService, _authorizedUrlTemplates[i], x, y, z);
             }
 
@@ -48,7 +48,7 @@ namespace Elverex.AnyMap {
                 _sourceType = value;
                 // Switching to a WMS type keeps any existing WmsService settings; switching to XYZ
                 // drops them, and other types leave them unchanged.
-                if (_sourceType == MapSourceType.TileWMS || _sourceType == MapSourceType.WMS) {
+                if (_sourceType == MapSourceType.TileWMS || _sourceType == MapSourceType.ImageWMS) {
                     if (WmsService == null) {
                         WmsService = new WmsService();
                     }

@@ -6,14 +6,20 @@ using Xamarin.Forms.Xaml;
 
 namespace Elverex.AnyMap
 {
+    /// <summary>
+    /// Picker framework class is awful so we wrap up here to simplify things.
+    /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PickerView : ContentView
     {
+        /// <summary>
+        /// The title bindable property
+        /// </summary>
         public static readonly BindableProperty TitleProperty =
             BindableProperty.Create(
                 nameof(Title),
                 typeof(string),
-                typeof(PickerModel),
+                typeof(PickerView),
                  defaultValue: default,
                 propertyChanged: OnTitleChanged);
 
@@ -55,8 +61,11 @@ namespace Elverex.AnyMap
         void OnSelectedIndexChanged(object sender, EventArgs args)
         {
             // The Picker is hidden, so the label is the only place the chosen entry appears.
-            PickerLabel.Text = Picker.Items[Picker.SelectedIndex];
+            // A negative index means nothing is selected, so the label is cleared instead of
+            // indexing the list.
+            PickerLabel.Text = Picker.SelectedIndex >= 0 ? Picker.Items[Picker.SelectedIndex] : string.Empty;
             // Re-raised with this view as sender, not the inner Picker.
+            // Raised after the label text is updated, so handlers read the new text.
             SelectedIndexChanged?.Invoke(this, args);
         }
 

@@ -14,6 +14,7 @@ namespace Elverex.AnyMap
         {
             if (!IsVisible)
             {
+                // Requires at least one child before sliding.
                 var child = Children[0];
                 // The child starts one height above the top, centred by proportional X 0.5;
                 // HeightRequest 200 puts it at Y -200.
@@ -31,6 +32,8 @@ namespace Elverex.AnyMap
         {
             if (IsVisible)
             {
+                // Resetting the Y translation to 0 returns the child above the panel before
+                // hiding.
                 await Children[0].TranslateTo(X, 0, 500, Easing.CubicIn);
                 await Task.Delay(100);
                 IsVisible = false;

@@ -33,7 +33,7 @@ namespace Elverex.AnyMap
         {
             if (withUnits)
                 return GetAltitudeDescription(metres);
-            else if (App.Current.Settings.DisplayUnits == DisplayUnits.Miles || App.Current.Settings.DisplayUnits == DisplayUnits.Imperial)
+            else if (App.Current.Settings.DisplayUnits == DisplayUnits.US || App.Current.Settings.DisplayUnits == DisplayUnits.Imperial)
                 return $"{Math.Round(metres * METRES_TO_FEET)}";
             else
                 return $"{Math.Round(metres)}";
@@ -44,7 +44,7 @@ namespace Elverex.AnyMap
         /// </summary>
         public static string GetAltitudeDescription(double metres)
         {
-            if (App.Current.Settings.DisplayUnits == DisplayUnits.Miles || App.Current.Settings.DisplayUnits == DisplayUnits.Imperial)
+            if (App.Current.Settings.DisplayUnits == DisplayUnits.US || App.Current.Settings.DisplayUnits == DisplayUnits.Imperial)
                 return $"{Math.Round(metres * METRES_TO_FEET)}ft";
             else
                 return $"{Math.Round(metres)}m";
@@ -80,7 +80,7 @@ namespace Elverex.AnyMap
             // Yards are rounded to whole numbers first. Below half a mile (880 yd) yards are
             // shown, then miles with two decimals up to 100 mi and one beyond. For example 1000 m
             // is 1094 yd, shown as "0.62mi". The decimal separator follows the current culture.
-            if (App.Current.Settings.DisplayUnits == DisplayUnits.Miles)
+            if (App.Current.Settings.DisplayUnits == DisplayUnits.US)
             {
                 double yards = (int)Math.Round(metres * METRES_TO_YARDS);
 

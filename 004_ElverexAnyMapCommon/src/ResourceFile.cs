@@ -13,7 +13,8 @@ namespace Elverex.AnyMap.Common
         Misc   = 1,
         Pages  = 2,
         Scripts = 3,
-        Styles  = 4
+        Styles  = 4,
+        LocalResource = 5
     }
 
 

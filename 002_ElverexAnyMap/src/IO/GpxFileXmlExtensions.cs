@@ -46,6 +46,9 @@ namespace Elverex.AnyMap.IO
             writer.Flush();
         }
 
+        #region FromGpxStream private members
+
+        // The root element <gpx> containing routes, tracks and waypoints
         private static void ReadGpxFile(GpxFile gpxFile, XmlReader reader, bool readSegments)
         {
             if (reader.NodeType == XmlNodeType.Element && reader.Name == "gpx")
@@ -91,6 +94,7 @@ namespace Elverex.AnyMap.IO
             }     
         }
 
+        // The route element <rte> contains data for one route
         private static void ReadGpxRoute(GpxRoute route, XmlReader reader)
         {
             do
@@ -123,6 +127,7 @@ namespace Elverex.AnyMap.IO
             } while (!reader.EOF);
         }
 
+        // The track element <trk> contains one or more segments
         private static void ReadGpxTrack(GpxTrack track, XmlReader reader, bool readSegments)
         {
             do
@@ -167,6 +172,7 @@ namespace Elverex.AnyMap.IO
             } while (!reader.EOF);
         }
 
+        // The track segment element <trkseg> contains the track points
         private static void ReadGpxTrackSegment(GpxTrackSegment segment, XmlReader reader)
         {
             do
@@ -248,6 +254,10 @@ namespace Elverex.AnyMap.IO
             }
         }
 
+        #endregion
+
+        #region ToGpxStream private members
+
         /// <summary>
         /// Child order follows the GPX 1.1 schema, where every wpt comes before any trk.
         /// </summary>
@@ -256,6 +266,8 @@ namespace Elverex.AnyMap.IO
             // Child elements are written without a namespace argument, so they stay in this
             // default GPX namespace.
             writer.WriteStartElement("gpx", "http://www.topografix.com/GPX/1/1");
+            // Both namespace prefixes are declared here, so xsi can be used for schemaLocation on
+            // the next lines.
             writer.WriteAttributeString("xmlns", "xsd", null, "http://www.w3.org/2001/XMLSchema");
             writer.WriteAttributeString("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
             // schemaLocation pairs the GPX namespace with its schema location, separated by a
@@ -348,5 +360,7 @@ namespace Elverex.AnyMap.IO
 
             writer.WriteEndElement();
         }
+
+        #endregion
     }
 }

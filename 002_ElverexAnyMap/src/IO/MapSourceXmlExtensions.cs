@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Elverex.AnyMap.Common.IO;
 using Xamarin.Forms;
 
 namespace Elverex.AnyMap.IO
@@ -33,7 +34,7 @@ namespace Elverex.AnyMap.IO
         {
             string fileContents;
 
-            using (StreamReader reader = new StreamReader(File.OpenRead(path)))
+            using (StreamReader reader = new StreamReader(FileX.OpenRead(path)))
             {
                 fileContents = reader.ReadToEnd();
             }
@@ -97,7 +98,7 @@ namespace Elverex.AnyMap.IO
 
         public static void ToMapSourcesXmlFile(this List<MapSource> mapSources, string path)
         {
-            using (StreamWriter writer = new StreamWriter(File.Create(path)))
+            using (StreamWriter writer = new StreamWriter(FileX.Create(path)))
             {
                 writer.Write(mapSources.ToXmlString());
             }

@@ -59,6 +59,8 @@ namespace Elverex.AnyMap.IO
                             state.CurrentMapName = reader.GetAttribute("name");
                             // Only the exact string "true" counts. An absent attribute means
                             // false, matching the writer, which omits the attribute when false.
+                            // isOffline is written only when true, so an absent attribute reads
+                            // back as false.
                             state.CurrentMapIsOffline = reader.GetAttribute("isOffline") == "true";
                             // Extent is read only when it is the first child of Map. When no
                             // extent was written, Map is self-closing, this Read reaches the end
@@ -130,6 +132,8 @@ namespace Elverex.AnyMap.IO
             return sb.ToString();
         }
         
+        #region AppStateXML private members
+
         private static void ReadMapExtent(MapExtent extent, XmlReader reader)
         {
             // centre is "X,Y" as WriteExtent writes it, so "12.5,48.25" gives Centre X = 12.5 and
@@ -138,16 +142,21 @@ namespace Elverex.AnyMap.IO
             extent.Centre = new Coordinate(double.Parse(centre[0], CultureInfo.InvariantCulture), double.Parse(centre[1], CultureInfo.InvariantCulture));
             extent.Resolution = double.Parse(reader.GetAttribute("resolution"), CultureInfo.InvariantCulture);
             // resolution is required, while a file without zoom loads with zoom 0.
+            // Older files may have no zoom attribute, and then zoom is read as 0.
             extent.Zoom = double.Parse(reader.GetAttribute("zoom") ?? "0", CultureInfo.InvariantCulture);
         }
 
         private static void WriteExtent(MapExtent extent, XmlWriter writer)
         {
             writer.WriteStartElement("Extent");
+            // Invariant formatting keeps the decimal separator a period, so the comma stays the
+            // only separator between X and Y.
             writer.WriteAttributeString("centre", extent.Centre.X.ToStringInvariant() + "," + extent.Centre.Y.ToStringInvariant());
             writer.WriteAttributeString("resolution", extent.Resolution.ToStringInvariant() ?? "");
             writer.WriteAttributeString("zoom", extent.Zoom.ToStringInvariant() ?? "");
             writer.WriteEndElement();
         }
+
+        #endregion
     }
 }

@@ -36,6 +36,10 @@ namespace Elverex.AnyMap.IO.Extensions
                 return values;
             }
         }
+        /// <summary>
+        /// Comparison is culture sensitive and case sensitive, so callers pass values in the same
+        /// case.
+        /// </summary>
         public static bool EndsWithAny(this string text, IEnumerable<string> values)
         {
             foreach (var value in values)

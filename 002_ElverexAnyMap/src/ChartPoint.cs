@@ -1,0 +1,8 @@
+namespace Elverex.AnyMap
+{
+    public class ChartPoint
+    {
+        public float X { get; set; }
+        public float Y { get; set; }
+    }
+}

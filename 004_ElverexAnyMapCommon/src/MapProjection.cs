@@ -1,0 +1,9 @@
+namespace Elverex.AnyMap.Common
+{
+    /// <summary>
+    /// A map projection, by name in IAppDataService.Projections.
+    /// </summary>
+    public class MapProjection
+    {
+    }
+}
