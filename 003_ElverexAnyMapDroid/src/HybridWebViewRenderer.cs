@@ -4,6 +4,10 @@ using Elverex.AnyMap.Common;
 using System;
 using System.Text;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Elverex.AnyMap.Droid;
+
+[assembly: ExportRenderer(typeof(HybridWebView), typeof(HybridWebViewRenderer))]
 
 namespace Elverex.AnyMap.Droid
 {
@@ -27,7 +31,7 @@ namespace Elverex.AnyMap.Droid
       // handler for a stale element.
       if (e.OldElement != null)
       {
-        Element.MapView.InvokeScript -= OnInvokeScript;
+        e.OldElement.MapView.InvokeScript -= OnInvokeScript;
         Control.RemoveJavascriptInterface("jsBridge");
         e.OldElement.Cleanup();
       }

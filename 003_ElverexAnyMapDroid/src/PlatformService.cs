@@ -79,7 +79,7 @@ namespace Elverex.AnyMap.Droid
           }
           permissionString = Android.Manifest.Permission.AccessFineLocation;
           break;
-        case Permissions.StorageWrite:
+        case Permissions.Storage:
           permissionString = Android.Manifest.Permission.WriteExternalStorage;
           break;
         default:
@@ -103,7 +103,7 @@ namespace Elverex.AnyMap.Droid
       rootView.PlaySoundEffect(Android.Views.SoundEffects.Click);
     }
 
-    Platform IPlatformService.Platform => Platform.Droid;
+    Platform IPlatformService.Platform => Platform.Android;
 
     string IPlatformService.PlatformVersion => ((int)VERSION.SdkInt).ToString();
 
@@ -143,7 +143,7 @@ namespace Elverex.AnyMap.Droid
             }
             permissionString = Android.Manifest.Permission.AccessFineLocation;
             break;
-          case Permissions.StorageWrite:
+          case Permissions.Storage:
             permissionString = Android.Manifest.Permission.WriteExternalStorage;
             break;
           default:
@@ -168,7 +168,7 @@ namespace Elverex.AnyMap.Droid
       // Anchors that are not MenuImage open no menu.
       if (anchor is MenuImage)
       {
-        var popupMenu = new PopupMenu(MainActivity.Current, ((MenuImage)anchor).NativeView);
+        var popupMenu = new PopupMenu(MainActivity.Current, (Android.Views.View)((MenuImage)anchor).NativeView);
         foreach (MenuItem source in menuItems)
         {
           Android.Views.IMenuItem target = popupMenu.Menu.Add(new Java.Lang.String(source.Text));

@@ -219,9 +219,10 @@ namespace Elverex.AnyMap.IO
 
                         default:
                             // Unknown elements are skipped whole, so their children are not
-                            // mistaken for known ones.
+                            // mistaken for known ones. The reader stops on their end tag, so the
+                            // loop's Read does not pass over the next element.
                             if (!reader.IsEmptyElement)
-                                reader.Skip();
+                                reader.ReadSubtree().Close();
                             break;
                     }
                 }
@@ -262,7 +263,7 @@ namespace Elverex.AnyMap.IO
                             if (zoomRange.SourceType == MapSourceType.ImageWMS || zoomRange.SourceType == MapSourceType.TileWMS)
                                 ReadMapWmsService(zoomRange.WmsService, reader);
                             else
-                                reader.Skip();
+                                reader.ReadSubtree().Close();
                             break;
 
                         case "UrlTemplate":
@@ -271,7 +272,7 @@ namespace Elverex.AnyMap.IO
 
                         default:
                             if (!reader.IsEmptyElement)
-                                reader.Skip();
+                                reader.ReadSubtree().Close();
                             break;
                     }
                 }
