@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Text;
 using System.Xml;
 using Elverex.AnyMap.Common.IO;
 
@@ -45,7 +44,8 @@ namespace Elverex.AnyMap.IO
 
         public static void FromXmlString(this AppSettings settings, string xml)
         {
-            var reader = XmlReader.Create(new StringReader(xml), new XmlReaderSettings() { IgnoreWhitespace = true, IgnoreComments = true, IgnoreProcessingInstructions = true });
+            var xmlReaderSettings = new XmlReaderSettings() { IgnoreComments = true, IgnoreProcessingInstructions = true, IgnoreWhitespace = true };
+            var reader = XmlReader.Create(new StringReader(xml), xmlReaderSettings);
             reader.MoveToContent();
 
             foreach (var attribute in _attributes)
@@ -64,16 +64,17 @@ namespace Elverex.AnyMap.IO
 
         public static string ToXmlString(this AppSettings settings)
         {
-            var builder = new StringBuilder();
-            var writer = XmlWriter.Create(builder, new XmlWriterSettings() { OmitXmlDeclaration = true, Indent = true, NewLineOnAttributes = true });
+            var xml = new System.Text.StringBuilder();
+            var xmlWriterSettings = new XmlWriterSettings() { OmitXmlDeclaration = true, Encoding = System.Text.Encoding.UTF8, Indent = true };
+            var xmlWriter = XmlWriter.Create(xml, xmlWriterSettings);
 
-            writer.WriteStartElement("Settings");
+            xmlWriter.WriteStartElement("Settings");
             foreach (var attribute in _attributes)
-                writer.WriteAttributeString(attribute.Name, attribute.Get(settings));
-            writer.WriteEndElement();
+                xmlWriter.WriteAttributeString(attribute.Name, attribute.Get(settings));
+            xmlWriter.WriteEndElement();
 
-            writer.Flush();
-            return builder.ToString();
+            xmlWriter.Flush();
+            return xml.ToString();
         }
     }
 }
