@@ -9,6 +9,8 @@ using Xunit;
 
 namespace AnyMap.Tests
 {
+    // In the app's collection, as it changes the local time zone for a while.
+    [Collection("App")]
     public class GpxFileTests
     {
         private const string Gpx = @"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -32,6 +34,24 @@ namespace AnyMap.Tests
 
         [Fact]
         public void ReadsWaypointsRoutesTracksAndWritesThemBack()
+        {
+            // Times are read as local time: a zone away from UTC shows whether they are written
+            // back as the same instant.
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                ReadAndWriteBack();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        private static void ReadAndWriteBack()
         {
             var file = Read(Gpx, true);
 
@@ -60,6 +80,8 @@ namespace AnyMap.Tests
             Assert.Equal("1.1", (string)written.Root.Attribute("version"));
             // Waypoints come before tracks, and routes are not written.
             Assert.Equal(new[] { "wpt", "wpt", "trk" }, written.Root.Elements().Select(e => e.Name.LocalName));
+
+            Assert.Equal("2020-05-01T10:00:00Z", (string)written.Root.Element(ns + "wpt").Element(ns + "time"));
 
             var again = Read(written.ToString(), true);
             Assert.Equal("Hut", again.Waypoints[0].Name);

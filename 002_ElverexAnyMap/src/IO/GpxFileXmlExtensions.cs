@@ -343,9 +343,10 @@ namespace Elverex.AnyMap.IO
             // is therefore written without one.
             if (point.Time != default(DateTime))
             { 
-                // The "u" format gives yyyy-MM-dd HH:mm:ssZ without converting to UTC. Replacing
-                // the space gives yyyy-MM-ddTHH:mm:ssZ. Fractional seconds are dropped.
-                writer.WriteElementString("time", point.Time.ToString("u").Replace(" ", "T"));
+                // The "u" format gives yyyy-MM-dd HH:mm:ssZ without converting to UTC, so the
+                // (local) time is converted first. Replacing the space gives
+                // yyyy-MM-ddTHH:mm:ssZ. Fractional seconds are dropped.
+                writer.WriteElementString("time", point.Time.ToUniversalTime().ToString("u").Replace(" ", "T"));
             }
 
             if (!string.IsNullOrEmpty(point.Name))
