@@ -1,9 +1,9 @@
 // Stand-in for Android.App (Mono.Android) and Android.Support.V4.App.NotificationCompat (support
 // library): activities, the application context, services, notifications and pending intents.
 // The launcher and the system's activity/service bookkeeping are played by ActivityThread: it
-// launches an activity as the launcher does, keeps the started activity intents and the running
-// services, and hands out the process's system services. Runtime permission requests are
-// recorded on the activity and answered by PermissionAnswer or by the host.
+// launches an activity as the launcher does, keeps the started activity intents, the running
+// services and their bindings, and hands out the process's system services. Runtime permission
+// requests are recorded on the activity and answered by PermissionAnswer or by the host.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -348,6 +348,7 @@ namespace Android.App
         private static readonly List<Intent> s_startedActivities = new List<Intent>();
         private static readonly List<Service> s_services = new List<Service>();
         private static readonly Dictionary<Service, int> s_startIds = new Dictionary<Service, int>();
+        private static readonly List<IServiceConnection> s_connections = new List<IServiceConnection>();
         private static readonly Dictionary<string, Java.Lang.Object> s_systemServices = new Dictionary<string, Java.Lang.Object>();
         private static volatile Activity s_currentActivity;
 
@@ -399,6 +400,18 @@ namespace Android.App
             }
         }
 
+        /// <summary>Stand-in control: the connections of the bindings made, oldest first.</summary>
+        public static IReadOnlyList<IServiceConnection> BoundConnections
+        {
+            get
+            {
+                lock (s_lock)
+                {
+                    return s_connections.ToArray();
+                }
+            }
+        }
+
         /// <summary>Stand-in control: the running service of that type, or null.</summary>
         public static T GetRunningService<T>() where T : Service
         {
@@ -411,7 +424,8 @@ namespace Android.App
         /// <summary>
         /// Stand-in control: puts the device back as it starts: default SDK level, features,
         /// density, files folder and rotation; no granted permissions, answer function, started
-        /// intents, running services, shown popup menus, web views or alerts; new system services.
+        /// intents, running services, bindings, shown popup menus, web views or alerts; new system
+        /// services and Xamarin.Forms dependency instances.
         /// </summary>
         public static void ResetDevice()
         {
@@ -420,6 +434,7 @@ namespace Android.App
                 s_startedActivities.Clear();
                 s_services.Clear();
                 s_startIds.Clear();
+                s_connections.Clear();
                 s_systemServices.Clear();
             }
             s_currentActivity = null;
@@ -432,6 +447,10 @@ namespace Android.App
             Android.Widget.PopupMenu.Reset();
             Android.Webkit.WebView.Reset();
             Xamarin.Forms.Forms.ClearAlerts();
+            // The app starts in a new process, where DependencyService has created no instances yet.
+            ((System.Collections.IDictionary)typeof(Xamarin.Forms.DependencyService)
+                .GetField("DependencyImplementations", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .GetValue(null)).Clear();
         }
 
         internal static Java.Lang.Object GetSystemService(string name)
@@ -550,6 +569,10 @@ namespace Android.App
                     return false;
                 }
                 IBinder binder = service.OnBind(intent);
+                lock (s_lock)
+                {
+                    s_connections.Add(connection);
+                }
                 connection.OnServiceConnected(intent.Component, binder);
                 return true;
             });
