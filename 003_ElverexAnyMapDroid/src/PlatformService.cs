@@ -210,6 +210,7 @@ namespace Elverex.AnyMap.Droid
     {
       if (_trackListener != null)
       {
+        _trackListener.Stop();
         _trackListener.LocationChanged -= _trackListener_LocationChanged;
         _trackListener.LocationStatusChanged -= _trackListener_StatusChanged;
       }
