@@ -28,7 +28,6 @@ namespace Android.Locations
         private double _altitude;
         private float _bearing;
         private float _speed;
-        private float _accuracy;
 
         public Location(string provider)
         {
@@ -40,9 +39,6 @@ namespace Android.Locations
         public double Latitude { get; set; }
 
         public double Longitude { get; set; }
-
-        /// <summary>Milliseconds since 1970-01-01 UTC.</summary>
-        public long Time { get; set; }
 
         public double Altitude
         {
@@ -80,24 +76,6 @@ namespace Android.Locations
         }
 
         public bool HasSpeed { get; private set; }
-
-        public float Accuracy
-        {
-            get => _accuracy;
-            set
-            {
-                _accuracy = value;
-                HasAccuracy = true;
-            }
-        }
-
-        public bool HasAccuracy { get; private set; }
-
-        public override string ToString() =>
-            FormattableString.Invariant($"Location[{Provider} {Latitude},{Longitude}") +
-            (HasAltitude ? FormattableString.Invariant($" alt={Altitude}") : "") +
-            (HasBearing ? FormattableString.Invariant($" bear={Bearing}") : "") +
-            (HasSpeed ? FormattableString.Invariant($" vel={Speed}") : "") + "]";
     }
 
     [Register("android/location/LocationListener", DoNotGenerateAcw = true)]
@@ -222,7 +200,6 @@ namespace Android.Locations
             {
                 Latitude = latitude,
                 Longitude = longitude,
-                Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
             };
             if (altitude.HasValue)
             {
