@@ -770,12 +770,6 @@ namespace Android.App
                 return this;
             }
 
-            public Builder SetChannelId(string channelId)
-            {
-                _notification.ChannelId = channelId;
-                return this;
-            }
-
             public Notification Build() => _notification.Copy();
         }
 
