@@ -15,6 +15,11 @@ namespace Elverex.AnyMap
 
         public App()
         {
+            // The app's folders under the files folder, made on a fresh install.
+            foreach (var folder in new[] { FilePaths.MapSources, FilePaths.OfflineMaps, FilePaths.GpxTracks, FilePaths.LogFiles })
+                if (!DirectoryX.Exists(folder))
+                    DirectoryX.CreateDirectory(folder);
+
             Settings = new AppSettings();
             if (FileX.Exists(AppSettingsXmlExtensions.FilePath))
                 Settings.FromAppSettingsXmlFile();

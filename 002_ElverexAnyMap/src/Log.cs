@@ -22,9 +22,6 @@ namespace Elverex.AnyMap
 
             lock (_lock)
             {
-                if (!DirectoryX.Exists(FilePaths.LogFiles))
-                    DirectoryX.CreateDirectory(FilePaths.LogFiles);
-
                 var now = DateTime.Now;
                 using (var writer = new StreamWriter(FileX.Open(FilePaths.LogFiles + "/" + now.ToString("yyyyMMdd") + ".log", FileMode.Append)))
                     writer.WriteLine(now.ToString("HH:mm:ss.fff") + " " + level + " " + message);

@@ -15,18 +15,15 @@ namespace Elverex.AnyMap
 
             var layout = new StackLayout { Padding = new Thickness(10) };
 
-            if (DirectoryX.Exists(FilePaths.LogFiles))
-            {
-                var files = DirectoryX.GetFiles(FilePaths.LogFiles, "*.log");
-                Utility.SortFileNames(files);
+            var files = DirectoryX.GetFiles(FilePaths.LogFiles, "*.log");
+            Utility.SortFileNames(files);
 
-                foreach (var file in files)
+            foreach (var file in files)
+            {
+                using (var reader = new StreamReader(FileX.OpenRead(FilePaths.LogFiles + "/" + file)))
                 {
-                    using (var reader = new StreamReader(FileX.OpenRead(FilePaths.LogFiles + "/" + file)))
-                    {
-                        layout.Children.Add(new Label { Text = file, FontAttributes = FontAttributes.Bold, FontSize = FontSizes.Standard });
-                        layout.Children.Add(new Label { Text = reader.ReadToEnd(), FontSize = FontSizes.UnderStandard });
-                    }
+                    layout.Children.Add(new Label { Text = file, FontAttributes = FontAttributes.Bold, FontSize = FontSizes.Standard });
+                    layout.Children.Add(new Label { Text = reader.ReadToEnd(), FontSize = FontSizes.UnderStandard });
                 }
             }
 

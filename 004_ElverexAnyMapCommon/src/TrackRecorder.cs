@@ -56,9 +56,6 @@ namespace Elverex.AnyMap.Common
             file.Waypoints.AddRange(Waypoints);
             file.Tracks.Add(this);
 
-            if (!DirectoryX.Exists(FilePaths.GpxTracks))
-                DirectoryX.CreateDirectory(FilePaths.GpxTracks);
-
             using (var stream = FileX.Create(FilePath))
                 file.ToGpxStream(stream);
         }

@@ -1,10 +1,14 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Elverex.AnyMap;
 using Elverex.AnyMap.Common;
 using Elverex.AnyMap.Common.IO;
 using Elverex.AnyMap.Droid;
+using Elverex.AnyMap.IO;
 using Xamarin.Forms;
 using Xunit;
+using File = System.IO.File;
 
 namespace AnyMap.Tests
 {
@@ -43,6 +47,21 @@ namespace AnyMap.Tests
             Assert.Equal(RunOnceFlags.DoneSwitchLanguagePrompt, App.RunOnce);
             Assert.Equal("./GpxTracks", App.State.GpxPath);
             Assert.Equal("Einstellungen", L.Settings);
+        }
+
+        [Fact]
+        public void AFreshInstallCountsNoFilesAndSavesTheMapSourceLibrary()
+        {
+            Assert.True(Trial.OfflineMapCountCheckPassed().Result);
+            Assert.True(Trial.TrackCountCheckPassed().Result);
+            Assert.Empty(Forms.PendingAlerts);
+
+            var library = new List<MapSource>();
+            library.FromXmlString("<MapSources><MapSource name=\"Topo\" /></MapSources>");
+            library.ToMapSourcesXmlFile();
+            var sources = new List<MapSource>();
+            sources.FromMapSourcesXmlFile();
+            Assert.Equal("Topo", sources.Single().Name);
         }
 
         [Fact]

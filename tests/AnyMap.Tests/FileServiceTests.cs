@@ -28,7 +28,6 @@ namespace AnyMap.Tests
         [Fact]
         public void FilesAndFoldersLiveInTheFilesFolder()
         {
-            DirectoryX.CreateDirectory("./GpxTracks");
             Write("./GpxTracks/Walk.gpx", "walk");
             using (var writer = new StreamWriter(FileX.Open("./GpxTracks/Walk.gpx", FileMode.Append)))
                 writer.Write(" on");
@@ -38,18 +37,18 @@ namespace AnyMap.Tests
             Assert.Equal("walk on", File.ReadAllText(Path.Combine(Fixture.FilesPath, "GpxTracks", "Walk.gpx")));
             Assert.Equal("walk on", Read("./GpxTracks/Ride.TCX"));
             Assert.Equal(new[] { "Ride.TCX", "Walk.gpx" }, DirectoryX.GetFiles("./GpxTracks", "*.gpx;*.tcx").OrderBy(n => n));
-            Assert.Equal(new[] { "GpxTracks" }, DirectoryX.GetDirectories("."));
+            DirectoryX.CreateDirectory(FilePaths.Temp);
+            Assert.Equal(new[] { "GpxTracks", "LogFiles", "MapSources", "OfflineMaps", "Temp" }, DirectoryX.GetDirectories(".").OrderBy(n => n));
 
             FileX.Delete("./GpxTracks/Walk.gpx");
             Assert.False(FileX.Exists("./GpxTracks/Walk.gpx"));
             Assert.True(DirectoryX.Exists("./GpxTracks"));
-            Assert.False(DirectoryX.Exists("./OfflineMaps"));
+            Assert.False(DirectoryX.Exists("./none"));
         }
 
         [Fact]
         public void UniqueNamesCountUpAndLowerTheExtension()
         {
-            DirectoryX.CreateDirectory("./GpxTracks");
             Assert.Equal("Track.gpx", FileX.Uniqueify("./GpxTracks", "Track.GPX"));
 
             Write("./GpxTracks/Track.gpx", "");

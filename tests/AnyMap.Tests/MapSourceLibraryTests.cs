@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Elverex.AnyMap;
-using Elverex.AnyMap.Common.IO;
 using Elverex.AnyMap.IO;
 using Xunit;
 
@@ -92,7 +91,6 @@ namespace AnyMap.Tests
         [Fact]
         public void TheLibraryFileGoesThroughTheFileService()
         {
-            DirectoryX.CreateDirectory(FilePaths.MapSources);
             Read(Library).ToMapSourcesXmlFile();
 
             Assert.Contains("<MapSource name=\"Mixed\" minzoom=\"1\" maxzoom=\"15\" type=\"TileWMS\">", Fixture.ReadFile("MapSources/MapSources.xml"));

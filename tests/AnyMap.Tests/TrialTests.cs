@@ -51,7 +51,7 @@ namespace AnyMap.Tests
         [Fact]
         public void TheTrackFilesOfTheFolderAreCounted()
         {
-            var folder = Directory.CreateDirectory(Path.Combine(Fixture.FilesPath, "GpxTracks")).FullName;
+            var folder = Path.Combine(Fixture.FilesPath, "GpxTracks");
             foreach (var name in new[] { "a.gpx", "b.GPX", "c.tcx", "d.gpx", "notes.txt" })
                 File.WriteAllText(Path.Combine(folder, name), "");
             Assert.True(Trial.TrackCountCheckPassed().Result);
@@ -63,7 +63,7 @@ namespace AnyMap.Tests
         [Fact]
         public void TheOfflineMapsOfTheFolderAreCounted()
         {
-            var folder = Directory.CreateDirectory(Path.Combine(Fixture.FilesPath, "OfflineMaps")).FullName;
+            var folder = Path.Combine(Fixture.FilesPath, "OfflineMaps");
             foreach (var name in new[] { "a.anmt", "b.anmt", "c.anmt" })
                 File.WriteAllText(Path.Combine(folder, name), "");
 

@@ -58,7 +58,7 @@ namespace AnyMap.Tests
 
             Tap(page, "Cancel");
             AppFixture.WaitFor(() => Navigation.NavigationStack.Count == 1);
-            Assert.False(Directory.Exists(Path.Combine(Fixture.FilesPath, "GpxTracks")));
+            Assert.False(File.Exists(Path.Combine(Fixture.FilesPath, "GpxTracks", "Current.gpx2")));
         }
 
         [Fact]
