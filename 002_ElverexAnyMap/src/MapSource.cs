@@ -224,11 +224,12 @@ namespace Elverex.AnyMap {
                 northing1 = p0Latitude;
             }
             // WMS 1.1.1 orders the box as easting, northing; the 1.3.0 request below lists
-            // northing first.
+            // each CRS's own axis order: northing first in EPSG:4326, easting first in EPSG:3857.
             if (service.Version == "1.1.1") {
                 return string.Format("{0}&SERVICE=WMS&VERSION=1.1.1&REQUEST=GetMap&FORMAT=image%2Fpng&TRANSPARENT=true&SRS={1}&WIDTH=256&HEIGHT=256&BBOX={2}%2C{3}%2C{4}%2C{5}", url, service.EncodedCrs, Extensions.ToStringInvariant(easting0), Extensions.ToStringInvariant(northing0), Extensions.ToStringInvariant(easting1), Extensions.ToStringInvariant(northing1));
             }
-            return string.Format("{0}&SERVICE=WMS&VERSION=1.3.0&REQUEST=GetMap&FORMAT=image%2Fpng&TRANSPARENT=true&CRS={1}&WIDTH=256&HEIGHT=256&BBOX={2}%2C{3}%2C{4}%2C{5}", url, service.EncodedCrs, Extensions.ToStringInvariant(northing0), Extensions.ToStringInvariant(easting0), Extensions.ToStringInvariant(northing1), Extensions.ToStringInvariant(easting1));
+            bool eastingFirst = service.Crs == "EPSG:3857";
+            return string.Format("{0}&SERVICE=WMS&VERSION=1.3.0&REQUEST=GetMap&FORMAT=image%2Fpng&TRANSPARENT=true&CRS={1}&WIDTH=256&HEIGHT=256&BBOX={2}%2C{3}%2C{4}%2C{5}", url, service.EncodedCrs, Extensions.ToStringInvariant(eastingFirst ? easting0 : northing0), Extensions.ToStringInvariant(eastingFirst ? northing0 : easting0), Extensions.ToStringInvariant(eastingFirst ? easting1 : northing1), Extensions.ToStringInvariant(eastingFirst ? northing1 : easting1));
         }
 
         /// <summary>

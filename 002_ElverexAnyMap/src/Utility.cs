@@ -63,14 +63,14 @@ namespace Elverex.AnyMap
         
         /// <summary>
         /// Expects a bearing from -180 to 360; above 180 it becomes a negative angle. For example
-        /// 90 gives round(4.09) + 8 = 12, "E", and 200 becomes -160, giving -7 + 8 = 1, "SSW".
+        /// 90 gives round(4) + 8 = 12, "E", and 200 becomes -160, giving -7 + 8 = 1, "SSW".
         /// </summary>
         public static string GetBearingSymbolDescription(double bearing)
         {
             if (bearing > 180)
                 bearing = bearing - 360;
 
-            var index = (int)Math.Round(bearing / 22) + 8;
+            var index = (int)Math.Round(bearing / 22.5) + 8;
             return _bearingSegmentText[index] ?? "";
         }
        
@@ -159,8 +159,11 @@ namespace Elverex.AnyMap
                         var minus = degrees < 0;
                         degrees = Math.Abs(degrees);
                         var d = (int)Math.Truncate(degrees);
-                        var m = (int)Math.Truncate((degrees - d) * 60);
-                        var s = (degrees * 3600) - (d * 3600) - (m * 60);
+                        // The seconds are rounded to the decimals shown before minutes are taken
+                        // from them, so -41.3 gives "-41° 18' 0"" rather than 17' 60".
+                        var seconds = Math.Round((degrees - d) * 3600, 4);
+                        var m = (int)(seconds / 60);
+                        var s = seconds % 60;
 
                         return (minus ? "-" : "") + d.ToString() + degreesSymbol + " " + m.ToString() + "' " + s.ToStringInvariant("0.####") + "\"";
                     }

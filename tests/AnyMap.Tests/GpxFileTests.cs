@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Elverex.AnyMap;
 using Elverex.AnyMap.Common;
 using Elverex.AnyMap.IO;
 using Xunit;
@@ -98,6 +99,32 @@ namespace AnyMap.Tests
             Assert.Equal("Walk", file.Tracks.Single().Name);
             Assert.Empty(file.Tracks[0].Segments);
             Assert.Equal(2, file.Waypoints.Count);
+        }
+
+        [Fact]
+        public void EmptyElementsSwallowNothingThatFollows()
+        {
+            var file = new GpxFile();
+            file.Tracks.Add(new GpxTrack { Name = "A" });
+            file.Tracks[0].Segments.Add(new GpxTrackSegment());
+            file.Tracks[0].Segments[0].Points.Add(new GpxWaypoint { Coordinate = new Coordinate(1, 2) });
+            file.Tracks[0].Segments.Add(new GpxTrackSegment());
+            file.Tracks.Add(new GpxTrack { Name = "B" });
+            file.Tracks[1].Segments.Add(new GpxTrackSegment());
+            file.Tracks[1].Segments[0].Points.Add(new GpxWaypoint { Coordinate = new Coordinate(3, 4) });
+            file.Tracks[1].Segments[0].Points.Add(new GpxWaypoint { Coordinate = new Coordinate(5, 6) });
+            var output = new MemoryStream();
+            file.ToGpxStream(output);
+            output.Position = 0;
+            var again = new GpxFile();
+            again.FromGpxStream(output, true);
+            Assert.Equal(new[] { "A", "B" }, again.Tracks.Select(t => t.Name));
+            Assert.Equal(new[] { 1, 0 }, again.Tracks[0].Segments.Select(s => s.Points.Count));
+            Assert.Equal(new[] { 2 }, again.Tracks[1].Segments.Select(s => s.Points.Count));
+
+            var tracks = Read(@"<gpx><trk /><trk><name>B</name></trk></gpx>", true).Tracks;
+            Assert.Equal(new[] { null, "B" }, tracks.Select(t => t.Name));
+            Assert.Single(Read(@"<gpx><rte /><wpt lat=""1"" lon=""2"" /></gpx>", true).Waypoints);
         }
 
         [Fact]

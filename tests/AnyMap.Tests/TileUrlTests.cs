@@ -61,6 +61,18 @@ namespace AnyMap.Tests
         }
 
         [Fact]
+        public void Wms130ListsTheAxesInTheOrderOfTheCrs()
+        {
+            var source = new MapSource { Type = MapSourceType.TileWMS, UrlTemplate = "https://wms.example/?LAYERS=a" };
+            var range = new MapZoomRange(source) { SourceType = MapSourceType.TileWMS, MinZoom = 14, MaxZoom = 14, UrlTemplate = "https://wms.example/?LAYERS=b" };
+            range.WmsService.Crs = "EPSG:3857";
+            var url = range.GetUrl(8580, 5738, 14);
+            Assert.Contains("&VERSION=1.3.0&", url);
+            var bbox = url.Split("BBOX=")[1].Split("%2C").Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            Assert.Equal(new[] { 949042.14, 6000000.97, 951488.13, 6002446.96 }, bbox.Select(v => Math.Round(v, 2)));
+        }
+
+        [Fact]
         public void CloneRebuildsRangesForTheCopy()
         {
             var source = new MapSource { Name = "A", MinZoom = 2, MaxZoom = 18, Region = App.GeographicRegions[1], UrlTemplate = "https://all.example/{z}" };

@@ -29,6 +29,12 @@ namespace AnyMap.Tests
         }
 
         [Fact]
+        public void EachBearingSymbolSpansASixteenthOfTheCircle()
+        {
+            Assert.Equal(("E", "SE", "N"), (Utility.GetBearingSymbolDescription(100), Utility.GetBearingSymbolDescription(145), Utility.GetBearingSymbolDescription(350)));
+        }
+
+        [Fact]
         public void MetresRoundBeforeTheirUnitIsChosen()
         {
             Assert.Equal(("999m", "1km"), (Utility.GetDistanceDescription(999.4), Utility.GetDistanceDescription(999.6)));
@@ -43,6 +49,8 @@ namespace AnyMap.Tests
             App.Settings.CoordinateFormat = CoordinateFormats.DegreesMinutesSeconds;
             Assert.Equal("51° 30' 26.64\"", Utility.GetLatLonDescription(51.5074));
             Assert.Equal("-0° 7' 39\"", Utility.GetLatLonDescription(-0.1275));
+            // Seconds that round up to a whole minute carry into the minutes.
+            Assert.Equal(("-41° 18' 0\"", "46° 33' 0\"", "-33° 51' 24.48\""), (Utility.GetLatLonDescription(-41.3), Utility.GetLatLonDescription(46.55), Utility.GetLatLonDescription(-33.8568)));
         }
 
         [Fact]

@@ -97,6 +97,10 @@ namespace Elverex.AnyMap.IO
         // The route element <rte> contains data for one route
         private static void ReadGpxRoute(GpxRoute route, XmlReader reader)
         {
+            // A self-closing <rte/> has no end element to wait for.
+            if (reader.IsEmptyElement)
+                return;
+
             do
             {
                 reader.Read();
@@ -130,6 +134,10 @@ namespace Elverex.AnyMap.IO
         // The track element <trk> contains one or more segments
         private static void ReadGpxTrack(GpxTrack track, XmlReader reader, bool readSegments)
         {
+            // A self-closing <trk/> has no end element to wait for.
+            if (reader.IsEmptyElement)
+                return;
+
             do
             {
                 reader.Read();
@@ -175,6 +183,10 @@ namespace Elverex.AnyMap.IO
         // The track segment element <trkseg> contains the track points
         private static void ReadGpxTrackSegment(GpxTrackSegment segment, XmlReader reader)
         {
+            // A self-closing <trkseg/> has no end element to wait for.
+            if (reader.IsEmptyElement)
+                return;
+
             do
             {
                 reader.Read();
