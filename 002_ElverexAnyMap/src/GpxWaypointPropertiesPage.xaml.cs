@@ -37,8 +37,9 @@ namespace Elverex.AnyMap
 		{
 			// Both entries share this handler, so the limit also covers the description. Oversized
 			// text is reverted to its previous value, not truncated.
-			if (e.NewTextValue.Length > MAXLEN_NAME)
-				// Restoring the old text raises TextChanged again with the shorter value.
+			if (e.NewTextValue?.Length > MAXLEN_NAME)
+				// Restoring the old text raises TextChanged again with the shorter value, which is
+				// null when the entry was still empty.
 				((Entry)sender).Text = e.OldTextValue;
 		
 			// Checks the name entry whichever entry fired, so Save stays enabled only while the

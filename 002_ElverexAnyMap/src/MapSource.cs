@@ -62,7 +62,11 @@ namespace Elverex.AnyMap {
                 Name = Name,
                 Region = Region,
                 UrlTemplate = UrlTemplate,
-                Type = Type
+                Type = Type,
+                Description = Description,
+                Extent = Extent,
+                MinVersion = MinVersion,
+                WebSiteUrl = WebSiteUrl
             };
             // Ranges are rebuilt against the clone so that each one preprocesses its template with
             // the clone's keys and refers back to the clone.
@@ -173,6 +177,7 @@ namespace Elverex.AnyMap {
 
         public void OverrideUrlTemplate(string urlTemplate) {
             PreProcessUrlTemplate(urlTemplate, out _quadKeys, out _authorizedUrlTemplate, out _authorizedUrlTemplates);
+            _nextIndex = 0;
         }
 
         public GeographicRegion Region { get; set; }
@@ -190,6 +195,8 @@ namespace Elverex.AnyMap {
                 _quadKeys = quadKeys;
                 _authorizedUrlTemplate = authorizedUrlTemplate;
                 _authorizedUrlTemplates = authorizedUrlTemplates;
+                // The turns start again with the first mirror of the new templates.
+                _nextIndex = 0;
             }
         }
 

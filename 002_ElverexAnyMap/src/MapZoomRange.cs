@@ -71,6 +71,7 @@ namespace Elverex.AnyMap {
                 _quadKeys = quadKeys;
                 _authorizedUrlTemplate = authorizedUrlTemplate;
                 _authorizedUrlTemplates = authorizedUrlTemplates;
+                _nextIndex = 0;
             }
         }
 

@@ -39,8 +39,7 @@ namespace Elverex.AnyMap
 					LanguagePicker.Items.Add(lang);
 				}
 				// Setting the index raises OnLanguageSelectedIndexChanged, which does nothing
-				// because the culture is unchanged. A culture not in the list gives -1, meaning no
-				// selection.
+				// because the culture is unchanged. A culture not in the list shows as English.
 				LanguagePicker.SelectedIndex = Languages.List.IndexOf(Languages.NameFromCulture(App.Current.Settings.Culture));
 				LanguageLabel.IsVisible = LanguagePicker.IsVisible = true;
 			}

@@ -203,7 +203,7 @@ namespace Elverex.AnyMap
             else if (bytes < MB * 1000)
                 return (bytes / MB).ToString("# MB");
             else if (bytes < GB * 10)
-                return (bytes / (double)GB).ToString("# GB");
+                return (bytes / (double)GB).ToString("#.# GB");
             else
                 return (bytes / GB).ToString("# GB");
         }
@@ -240,14 +240,14 @@ namespace Elverex.AnyMap
         }
 
         /// <summary>
-        /// Sorts in place by file name without folder or extension. Two files sharing that name,
-        /// such as "Walk.gpx" and "Walk.tcx", make Add throw.
+        /// Sorts in place by file name without folder or extension. Files sharing that name, such
+        /// as "Walk.gpx" and "Walk.tcx", are ordered by their whole names.
         /// </summary>
         public static void SortFileNames(string[] files)
         {
-            var set = new SortedDictionary<string, string>();
+            var set = new SortedDictionary<(string, string), string>();
             foreach (var file in files)
-                set.Add(Path.GetFileNameWithoutExtension(file), file);
+                set.Add((Path.GetFileNameWithoutExtension(file), file), file);
 
             var i = 0;
             foreach (var file in set.Values)

@@ -22,7 +22,7 @@ namespace AnyMap.Tests
   <rte><name>Route A</name><rtept lat=""1"" lon=""2""><name>R1</name></rtept><rtept lat=""3"" lon=""4"" /></rte>
   <trk><name>Walk</name><desc>Sunday</desc>
     <trkseg><trkpt lat=""10"" lon=""20""><ele>100</ele></trkpt><trkpt lat=""11"" lon=""21"" /></trkseg>
-    <trkseg><trkpt lat=""12"" lon=""22"" /></trkseg>
+    <trkseg><trkpt lat=""12"" lon=""22""><name>P3</name><desc>Top</desc></trkpt></trkseg>
   </trk>
 </gpx>";
 
@@ -79,14 +79,16 @@ namespace AnyMap.Tests
             XNamespace ns = "http://www.topografix.com/GPX/1/1";
             Assert.Equal(ns + "gpx", written.Root.Name);
             Assert.Equal("1.1", (string)written.Root.Attribute("version"));
-            // Waypoints come before tracks, and routes are not written.
-            Assert.Equal(new[] { "wpt", "wpt", "trk" }, written.Root.Elements().Select(e => e.Name.LocalName));
+            // Waypoints come first, then routes, then tracks.
+            Assert.Equal(new[] { "wpt", "wpt", "rte", "trk" }, written.Root.Elements().Select(e => e.Name.LocalName));
 
             Assert.Equal("2020-05-01T10:00:00Z", (string)written.Root.Element(ns + "wpt").Element(ns + "time"));
 
             var again = Read(written.ToString(), true);
             Assert.Equal("Hut", again.Waypoints[0].Name);
             Assert.Equal(35.5, again.Waypoints[0].Elevation);
+            Assert.Equal("Route A", again.Routes.Single().Name);
+            Assert.Equal(new[] { (2.0, 1.0), (4.0, 3.0) }, again.Routes[0].Points.Select(p => (p.Coordinate.X, p.Coordinate.Y)));
             Assert.Equal(3, again.Tracks[0].Segments.Sum(s => s.Points.Count));
             Assert.Equal(22, again.Tracks[0].Segments[1].Points[0].Coordinate.X);
         }
@@ -96,7 +98,8 @@ namespace AnyMap.Tests
         {
             var file = Read(Gpx, false);
 
-            Assert.Equal("Walk", file.Tracks.Single().Name);
+            // The names of points in a second segment are not taken for the track's.
+            Assert.Equal(("Walk", "Sunday"), (file.Tracks.Single().Name, file.Tracks[0].Description));
             Assert.Empty(file.Tracks[0].Segments);
             Assert.Equal(2, file.Waypoints.Count);
         }

@@ -21,6 +21,10 @@ namespace AnyMap.Tests
             Assert.Equal(new[] { "https://a.tiles.example/3/4/5.png?key=LK", "https://b.tiles.example/3/4/5.png?key=LK", "https://c.tiles.example/3/4/5.png?key=LK", "https://a.tiles.example/3/4/5.png?key=LK" },
                 Enumerable.Range(0, 4).Select(_ => xyz.GetUrl(4, 5, 3)));
             Assert.Equal("https://{a-c}.tiles.example/{z}/{x}/{y}.png?key=LK", xyz.AuthorizedUrlTemplate);
+            // A new template with fewer mirrors starts its turns afresh.
+            xyz.GetUrl(4, 5, 3);
+            xyz.UrlTemplate = "https://{a-b}.tiles.example/{z}/{x}/{y}.png";
+            Assert.Equal(new[] { "https://a.tiles.example/3/4/5.png", "https://b.tiles.example/3/4/5.png" }, Enumerable.Range(0, 2).Select(_ => xyz.GetUrl(4, 5, 3)));
 
             var bing = new MapSource { UrlTemplate = "https://t0.tiles.virtualearth.net/tiles/a{q}.jpeg?g=1&key={k}" };
             Assert.Equal("https://t0.tiles.virtualearth.net/tiles/a213.jpeg?g=1&key=BK", bing.GetUrl(new MapTile(3, 5, 3)));

@@ -82,7 +82,10 @@ namespace AnyMap.Tests
             Utility.SortFileNames(files);
             Assert.Equal(new[] { "/s/a.tcx", "/t/b.gpx", "/t/C.gpx" }, files);
 
-            Assert.Throws<System.ArgumentException>(() => Utility.SortFileNames(new[] { "Walk.gpx", "Walk.tcx" }));
+            // Files sharing that name are all kept, ordered by their whole names.
+            files = new[] { "Walk.tcx", "Walk.gpx", "Hike.gpx" };
+            Utility.SortFileNames(files);
+            Assert.Equal(new[] { "Hike.gpx", "Walk.gpx", "Walk.tcx" }, files);
         }
     }
 }

@@ -85,6 +85,9 @@ namespace AnyMap.Tests
             var name = page.FindByName<Entry>("WaypointName");
             var description = page.FindByName<Entry>("WaypointDescription");
 
+            // Text pasted into an empty entry leaves it empty.
+            description.Text = new string('d', 130);
+            Assert.Null(description.Text);
             name.Text = new string('n', 120);
             name.Text = new string('n', 121);
             Assert.Equal(120, name.Text.Length);

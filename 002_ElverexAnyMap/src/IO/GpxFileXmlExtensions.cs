@@ -163,10 +163,9 @@ namespace Elverex.AnyMap.IO
                             }
                             else
                             {
-                                // Skip leaves the reader on the node after the segment's end tag.
-                                // The end check below still sees the track's end tag when that
-                                // comes next.
-                                reader.Skip();
+                                // The segment is passed over whole, and the reader stops on its end
+                                // tag, so the loop's Read does not pass over what follows.
+                                reader.ReadSubtree().Close();
                             }
                             break;
                     }
@@ -271,7 +270,8 @@ namespace Elverex.AnyMap.IO
         #region ToGpxStream private members
 
         /// <summary>
-        /// Child order follows the GPX 1.1 schema, where every wpt comes before any trk.
+        /// Child order follows the GPX 1.1 schema, where every wpt comes before any rte, and every
+        /// rte before any trk.
         /// </summary>
         private static void WriteGpxFile(GpxFile gpxFile, XmlWriter writer)
         {
@@ -291,10 +291,15 @@ namespace Elverex.AnyMap.IO
                 writer.WriteAttributeString("creator", gpxFile.Creator);
             }
 
-            //write points and then tracks
+            //write points, then routes and then tracks
             foreach (GpxWaypoint point in gpxFile.Waypoints)
             {
                 WriteGpxWaypoint(point, writer, "wpt");
+            }
+
+            foreach (GpxRoute route in gpxFile.Routes)
+            {
+                WriteGpxRoute(route, writer);
             }
 
             foreach (GpxTrack track in gpxFile.Tracks)
@@ -302,6 +307,23 @@ namespace Elverex.AnyMap.IO
                 WriteGpxTrack(track, writer);
             }
             
+            writer.WriteEndElement();
+        }
+
+        private static void WriteGpxRoute(GpxRoute route, XmlWriter writer)
+        {
+            writer.WriteStartElement("rte");
+
+            if (!string.IsNullOrEmpty(route.Name))
+            {
+                writer.WriteElementString("name", route.Name);
+            }
+
+            foreach (GpxWaypoint point in route.Points)
+            {
+                WriteGpxWaypoint(point, writer, "rtept");
+            }
+
             writer.WriteEndElement();
         }
 

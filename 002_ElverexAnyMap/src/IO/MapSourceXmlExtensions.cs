@@ -142,8 +142,8 @@ namespace Elverex.AnyMap.IO
         #region Private Methods
 
         /// <summary>
-        /// Leaves the reader on the closing MapSource element, or at EOF for a self-closing one, so
-        /// the caller's loop can carry on from there.
+        /// Leaves the reader on the closing MapSource element, or on a self-closing one, so the
+        /// caller's loop can carry on from there.
         /// </summary>
         private static void ReadMapSource(MapSource mapSource, XmlReader reader)
         {
@@ -177,6 +177,10 @@ namespace Elverex.AnyMap.IO
             // Start coordinates are reset here so that a source without a Start element has none.
             mapSource.DefaultLatitude = null;
             mapSource.DefaultLongitude = null;
+
+            // A self-closing source has no children and no end element to wait for.
+            if (reader.IsEmptyElement)
+                return;
 
             do
             {

@@ -24,8 +24,8 @@ namespace Elverex.AnyMap.IO
         public static int ReadInt(this Stream stream)
         {
             byte[] bytes = new byte[sizeof(int)];
-            // A short read is not checked, so bytes past the end stay zero.
-            stream.Read(bytes, 0, sizeof(int));
+            // Reads until all four bytes are in; a stream that ends first throws.
+            stream.ReadExactly(bytes, 0, sizeof(int));
             return BitConverter.ToInt32(bytes, 0);
         }
     }

@@ -27,13 +27,13 @@ namespace Elverex.AnyMap.Common.IO
 
 
         /// <summary>
-        /// The result of Read is not checked. A short read leaves zero bytes in the value.
+        /// Reads until all four bytes are in; a stream that ends first throws.
         /// </summary>
         public static int ReadInt(this Stream stream)
         {
             var buffer = new byte[4];
 
-            stream.Read(buffer, 0, 4);
+            stream.ReadExactly(buffer, 0, 4);
 
             return BitConverter.ToInt32(buffer, 0);
         }
