@@ -50,9 +50,8 @@ namespace Elverex.AnyMap.Common
 		    var platform = App.Current.Platform;
 
 		    var viewport = MapUtility.GetViewportMetaDataContent(settings.MapViewportScale);
-		    // This is an ordinal string comparison, not a numeric one, so a version such as "4.4"
-		    // sorts below "19".
-		    var variant  = (platform == Platform.Android && String.Compare(App.Current.PlatformVersion, "19") < 0) ? ".android.pre19" : "";
+		    // The platform version is the Android API level, compared as a number, so 9 is below 19.
+		    var variant  = (platform == Platform.Android && int.Parse(App.Current.PlatformVersion) < 19) ? ".android.pre19" : "";
 
             // Get HTML file...
             var html = ReadString(ResourcePath.Pages, fileName.Replace('/', '.'))
@@ -65,7 +64,8 @@ namespace Elverex.AnyMap.Common
             var pos = 0;
 
             // The offset 20 is the length of `<link href="/styles/`. The tag must be closed with
-            // "/>", because the replacement resumes after it.
+            // "/>", because the page goes on after it. The search resumes after the inlined styles,
+            // whose tags add 19 characters.
             while (pos != -1)
             {
                 pos = html.IndexOf("<link href=\"/styles/", pos);
@@ -83,7 +83,7 @@ namespace Elverex.AnyMap.Common
                     // The file name has '/' replaced with '.', so "a/b.css" maps to the resource
                     // "Styles.a.b.css".
                     html = html.Substring(0, pos) + "<style>\r\n" + styles + "\r\n</style>" + html.Substring(end + 2);
-                    pos  = end + 2;
+                    pos += 19 + styles.Length;
                 }
             }
 
@@ -91,7 +91,8 @@ namespace Elverex.AnyMap.Common
             pos = 0;
 
             // The offset 22 is the length of `<script src="/scripts/`, and 11 is the length of
-            // `"></script>`. The tag must appear exactly in that form.
+            // `"></script>`. The tag must appear exactly in that form. The search resumes after the
+            // inlined script, whose tags add 21 characters.
             while (pos != -1)
             {
                 pos = html.IndexOf("<script src=\"/scripts/", pos);
@@ -105,7 +106,7 @@ namespace Elverex.AnyMap.Common
                     var script = ReadString(ResourcePath.Scripts, fileName.Replace('/', '.'));
 
                     html = html.Substring(0, pos) + "<script>\r\n" + script + "\r\n</script>" + html.Substring(end + 11);
-                    pos  = end + 11;
+                    pos += 21 + script.Length;
                 }
             }
 
@@ -161,7 +162,7 @@ namespace Elverex.AnyMap.Common
 	    /// </summary>
 	    public static byte[] ReadByteArray(ResourcePath path, string fileName)
 	    {
-	        var stream = GetManifestResourceStream(path, fileName);
+	        using var stream = GetManifestResourceStream(path, fileName);
 	        var result = new byte[stream.Length];
 
             new BinaryReader(stream).Read(result, 0, result.Length);
@@ -172,7 +173,8 @@ namespace Elverex.AnyMap.Common
 
 	    public static string ReadString(ResourcePath path, string fileName)
         {
-            return new StreamReader(GetManifestResourceStream(path, fileName)).ReadToEnd();
+            using var reader = new StreamReader(GetManifestResourceStream(path, fileName));
+            return reader.ReadToEnd();
         }
 
 

@@ -38,8 +38,10 @@ namespace AnyMap.Tests
             Build.VERSION.SdkInt = (BuildVersionCodes)18;
             Assert.Contains("data-variant=\".android.pre19\"", ResourceFile.GetHtmlContent("map.html"));
 
-            // The versions compare as text, so a one-digit version counts as newer.
+            // The versions compare as numbers, so a one-digit version is older too.
             Build.VERSION.SdkInt = (BuildVersionCodes)9;
+            Assert.Contains("data-variant=\".android.pre19\"", ResourceFile.GetHtmlContent("map.html"));
+            Build.VERSION.SdkInt = (BuildVersionCodes)19;
             Assert.Contains("data-variant=\"\"", ResourceFile.GetHtmlContent("map.html"));
         }
 

@@ -192,6 +192,12 @@ namespace Elverex.AnyMap.Common.IO
             mapSource.DefaultLatitude  = null;
             mapSource.DefaultLongitude = null;
 
+            // A self-closing source has no children and no end element to wait for.
+            if (reader.IsEmptyElement)
+            {
+                return;
+            }
+
             while (true)
             {
                 reader.Read();
@@ -241,10 +247,11 @@ namespace Elverex.AnyMap.Common.IO
 
                         default:
                             // Unknown elements are skipped whole, so their children are not
-                            // mistaken for known ones.
+                            // mistaken for known ones. The reader stops on their end tag, so the
+                            // loop's Read does not pass over the next element.
                             if (!reader.IsEmptyElement)
                             {
-                                reader.Skip();
+                                reader.ReadSubtree().Close();
                             }
                             break;
                     }
@@ -297,7 +304,7 @@ namespace Elverex.AnyMap.Common.IO
                             }
                             else
                             {
-                                reader.Skip();
+                                reader.ReadSubtree().Close();
                             }
                             break;
 
@@ -312,7 +319,7 @@ namespace Elverex.AnyMap.Common.IO
                         default:
                             if (!reader.IsEmptyElement)
                             {
-                                reader.Skip();
+                                reader.ReadSubtree().Close();
                             }
                             break;
                     }
