@@ -22,6 +22,8 @@ namespace AnyMap.Tests
         [Fact]
         public void TrackFeedsGpsFixesAndProviderChangesUntilStopped()
         {
+            // A new track takes the place of the one running.
+            Service.StartCurrentLocationTrack(_tracker, 5000, 10);
             Service.StartCurrentLocationTrack(_tracker, 1000, 5);
             Assert.Equal((true, true), (_tracker.GpsAvailable, _tracker.NetworkAvailable));
             var registration = Assert.Single(_gps.Registrations);

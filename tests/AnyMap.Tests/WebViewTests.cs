@@ -41,6 +41,11 @@ namespace AnyMap.Tests
             map.Cleanup();
             web.CallJavascriptInterface("jsBridge", "invokeAction", "panTo");
             Assert.Equal(new[] { "location" }, messages);
+
+            // A renderer whose element is taken away no longer runs that element's scripts.
+            ((HybridWebViewRenderer)FormsApplicationActivity.GetRenderer(map)).SetElement(null);
+            ((IScriptInvoker)map.MapView).InvokeScript("zoomTo", "5");
+            Assert.Single(web.EvaluatedScripts);
         }
 
         [Fact]
