@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Elverex.AnyMap
 {
     /// <summary>
-    /// Device services the shared code asks of the platform (003's PlatformService on Android).
+    /// Device services the shared code asks of the platform (ElverexAnyMapDroid's PlatformService on Android).
     /// </summary>
     public interface IPlatformService
     {
