@@ -36,9 +36,8 @@ namespace Elverex.AnyMap
 				// Region fallback. For example "DE-AT" gives "DE", so a "DE-DE" line is used when
 				// no "DE-AT" line exists.
 				var region = _culture.Substring(0, 2);
-				// key holds the English text of the current entry. value0 holds an exact culture
-				// match and value1 the first match on region only.
-				string key = null, value0 = null, value1 = null;
+				// key holds the English text of the current entry.
+				string key = null, exactMatch = null, regionMatch = null;
 				// The whole file is scanned on each culture change, and the reader is disposed
 				// when done.
 				using (var sr = ResourceFile.GetStreamReader(Common.ResourcePath.LocalResource, "Translations.txt"))
@@ -53,40 +52,40 @@ namespace Elverex.AnyMap
 							// trims to "Abbrechen". A line without such a hyphen makes Substring
 							// throw.
 							var i = line.IndexOf("-");
-							var compare = line.Substring(i - 2, 5);
+							var code = line.Substring(i - 2, 5);
 							// An EN-GB line starts a new entry, so the entry before it is stored
 							// first. Translations must therefore follow their English line.
-							if (compare == EN_GB)
+							if (code == EN_GB)
 							{
 								// An exact culture match wins over the region fallback. With
 								// neither, nothing is added and T returns the English text. A
 								// repeated English text makes Add throw.
-								if (value0 != null)
-									_texts.Add(key, value0);
-								else if (value1 != null)
-									_texts.Add(key, value1);
+								if (exactMatch != null)
+									_texts.Add(key, exactMatch);
+								else if (regionMatch != null)
+									_texts.Add(key, regionMatch);
 								key = line.Substring(i + 3).Trim();
 								// Reset so that one entry's translation never carries over to the
 								// next.
-								value0 = null;
-								value1 = null;
+								exactMatch = null;
+								regionMatch = null;
 							}
 							else
 							{
 								// A later exact line replaces an earlier one, while only the first
 								// region match is kept.
-								if (compare == _culture)
-									value0 = line.Substring(i + 3).Trim();
-								else if (value1 == null && compare.StartsWith(region))
-									value1 = line.Substring(i + 3).Trim();
+								if (code == _culture)
+									exactMatch = line.Substring(i + 3).Trim();
+								else if (regionMatch == null && code.StartsWith(region))
+									regionMatch = line.Substring(i + 3).Trim();
 							}
 						}
 					}
 				// The last entry has no EN-GB line after it, so it is stored here.
-				if (value0 != null)
-					_texts.Add(key, value0);
-				else if (value1 != null)
-					_texts.Add(key, value1);
+				if (exactMatch != null)
+					_texts.Add(key, exactMatch);
+				else if (regionMatch != null)
+					_texts.Add(key, regionMatch);
 			}
 
 			// common strings

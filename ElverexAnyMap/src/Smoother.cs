@@ -33,14 +33,14 @@ namespace Elverex.AnyMap
         public double GetValue()
         {
             double value = 0;
-            int ndx = _full ? _capacity : _index;
+            int count = _full ? _capacity : _index;
 
-            for (int i = 0; i < ndx; i++)
+            for (int i = 0; i < count; i++)
             {
                 value += _values[i];
             }
 
-            return value / ndx;
+            return value / count;
         }
     }
 }

@@ -24,14 +24,14 @@ namespace Elverex.AnyMap.Common
         /// </summary>
         public static double Haversine(double latitude1, double longitude1, double latitude2, double longitude2)
         {
-            var theta = latitude1 * DEG2RAD;
-            var phi = latitude2 * DEG2RAD;
+            var phi1 = latitude1 * DEG2RAD;
+            var phi2 = latitude2 * DEG2RAD;
 
             var dPhi = (latitude2 - latitude1) * DEG2RAD;
             var dLambda = (longitude2 - longitude1) * DEG2RAD;
 
             var a = Math.Sin(dPhi / 2.0) * Math.Sin(dPhi / 2.0) +
-                    Math.Cos(theta) * Math.Cos(phi) *
+                    Math.Cos(phi1) * Math.Cos(phi2) *
                     Math.Sin(dLambda / 2.0) * Math.Sin(dLambda / 2.0);
 
             var c = 2.0 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1.0 - a));
