@@ -52,7 +52,7 @@ namespace Elverex.AnyMap
 		
 		async void Save_Clicked(object sender, EventArgs e)
 		{
-			App app = (App)App.Current;
+			App app = App.Current;
 			await Guard.LogOnExceptionAsync ("GpxWaypointPropertiesPage.Save_Clicked", async () => {
 				app.TrackRecorder.CurrentTrack.AppendWaypoint (
 					new Common.GpxWaypoint {

@@ -187,14 +187,8 @@ namespace Elverex.AnyMap {
         public string UrlTemplate {
             get { return _urlTemplate; }
             set {
-                string url = _urlTemplate = value;
-                bool quadKeys;
-                string authorizedUrlTemplate;
-                string[] authorizedUrlTemplates;
-                PreProcessUrlTemplate(url, out quadKeys, out authorizedUrlTemplate, out authorizedUrlTemplates);
-                _quadKeys = quadKeys;
-                _authorizedUrlTemplate = authorizedUrlTemplate;
-                _authorizedUrlTemplates = authorizedUrlTemplates;
+                _urlTemplate = value;
+                PreProcessUrlTemplate(value, out _quadKeys, out _authorizedUrlTemplate, out _authorizedUrlTemplates);
                 // The turns start again with the first mirror of the new templates.
                 _nextIndex = 0;
             }
@@ -256,9 +250,8 @@ namespace Elverex.AnyMap {
                 .Replace("{k2}", LinzMapsKey);
             // Only the first brace left after substitution is checked for a range, and it needs at
             // least four characters from there to be read.
-            int j = url.IndexOf('{');
-            int i = j;
-            if (j != -1 && i <= url.Length - 4 && url[i + 2] == '-') {
+            int i = url.IndexOf('{');
+            if (i != -1 && i <= url.Length - 4 && url[i + 2] == '-') {
                 char firstServer = url[i + 1];
                 char lastServer = url[i + 3];
                 // A range whose letters are reversed or span ten or more is left unexpanded as a

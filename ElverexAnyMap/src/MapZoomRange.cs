@@ -61,16 +61,10 @@ namespace Elverex.AnyMap {
         public string UrlTemplate {
             get { return _urlTemplate; }
             set {
-                string url = _urlTemplate = value;
-                bool quadKeys;
-                string authorizedUrlTemplate;
-                string[] authorizedUrlTemplates;
+                _urlTemplate = value;
                 // The owning source must already have its keys set when this runs, because they
                 // are inserted into the template now.
-                _mapSource.PreProcessUrlTemplate(url, out quadKeys, out authorizedUrlTemplate, out authorizedUrlTemplates);
-                _quadKeys = quadKeys;
-                _authorizedUrlTemplate = authorizedUrlTemplate;
-                _authorizedUrlTemplates = authorizedUrlTemplates;
+                _mapSource.PreProcessUrlTemplate(value, out _quadKeys, out _authorizedUrlTemplate, out _authorizedUrlTemplates);
                 _nextIndex = 0;
             }
         }

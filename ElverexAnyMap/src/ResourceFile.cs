@@ -1,7 +1,6 @@
 using Elverex.AnyMap.Common;
 using System.IO;
 using Xamarin.Forms;
-using F = System.IO.File;
 
 namespace Elverex.AnyMap
 {

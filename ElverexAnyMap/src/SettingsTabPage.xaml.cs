@@ -138,11 +138,10 @@ namespace Elverex.AnyMap
 					// The German strings are loaded before the prompt so it appears in German.
 					// Declining restores the previous strings.
 					L.Load(newCulture);
-					var res = await DisplayAlert(L.German_language_BETA,
+					proceed = await DisplayAlert(L.German_language_BETA,
 						L.T("German language support is being added. This is in beta and not all translations are yet complete. Would you like to continue and switch language to German?"),
 						L.YES_PLEASE, L.NOT_YET);
-					proceed = res;
-					if(res)
+					if(proceed)
 					{
 						await DisplayAlert(L.German_language_BETA,
 							L.T("If you wish, you can help contribute by contacting support@mapsupport.example. All support appreciated. Thank you!"),

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using Math = System.Math;
-
 namespace Elverex.AnyMap
 {
     internal static class Utility

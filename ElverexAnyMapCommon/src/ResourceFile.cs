@@ -229,9 +229,7 @@ namespace Elverex.AnyMap.Common
 	    private static string GetResourceRootPath(Assembly assembly)
 	    {
 	        var commaPos    = assembly.FullName.IndexOf(',');
-	        var resourceNs = assembly.FullName.Substring(0, commaPos) + ".Resources.";
-
-	        return resourceNs;
+	        return assembly.FullName.Substring(0, commaPos) + ".Resources.";
 	    }
     }
 

@@ -68,10 +68,8 @@ namespace Elverex.AnyMap.IO
 
             do
             {
-                var val = i + 1;
-                i = val;
                 // The first attempt keeps the bare name, so numbering starts at 2.
-                result = val == 1 ? name : string.Format("{0} ({1})", name, i);
+                result = ++i == 1 ? name : string.Format("{0} ({1})", name, i);
             }
             while (Exists(string.Format("{0}/{1}{2}", path, result, ext)));
 
