@@ -22,7 +22,7 @@ namespace Elverex.AnyMap
         /// </summary>
         public Edition Edition => Edition.Trial;
 
-        public string Culture { get; set; } = "en-GB";
+        public string Culture { get; set; } = IO.Languages.EnglishCulture;
         public bool IsLocalizationEnabled { get; set; } = true;
         public DisplayUnits DisplayUnits { get; set; } = DisplayUnits.Metric;
         public CoordinateFormats CoordinateFormat { get; set; } = CoordinateFormats.Degrees;

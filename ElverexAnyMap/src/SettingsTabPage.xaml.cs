@@ -132,7 +132,7 @@ namespace Elverex.AnyMap
 			{
 				bool proceed;
 				// Notify German language is new...
-				if (newCulture == "de-DE")
+				if (newCulture == Languages.GermanCulture)
 				{
 					var currentCulture = App.Current.Settings.Culture;
 					// The German strings are loaded before the prompt so it appears in German.

@@ -215,7 +215,7 @@ namespace Elverex.AnyMap
         {
             GpxTrackColour colour;
 
-            if (filename == "Current.gpx2")
+            if (filename == Common.IO.FilePaths.CurrentTrackFile)
                 colour = App.Current.TrackRecorder.CurrentTrack.Colour;
             else if (App.Current.CurrentRoutes.TryGetValue(filename, out List<GpxRoute> routes))
                 colour = routes[0].Colour;

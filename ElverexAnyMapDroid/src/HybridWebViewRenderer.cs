@@ -67,7 +67,7 @@ namespace Elverex.AnyMap.Droid
           {
             // EvaluateJavascript exists from API 19; earlier versions run the script through a
             // javascript: URL.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat)
             {
               Control.EvaluateJavascript(script.ToString(), null);
             }
@@ -85,7 +85,7 @@ namespace Elverex.AnyMap.Droid
         {
           if (Control != null)
           {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat)
             {
               Control.EvaluateJavascript(@"invokeFunction('" + name + @"')", null);
             }

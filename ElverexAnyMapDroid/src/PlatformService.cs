@@ -45,13 +45,13 @@ namespace Elverex.AnyMap.Droid
     #region IPlatformService
 
     bool IPlatformService.HasAccelerometer =>
-      MainActivity.Current.PackageManager.HasSystemFeature("android.hardware.sensor.accelerometer");
+      MainActivity.Current.PackageManager.HasSystemFeature(Android.Content.PM.PackageManager.FeatureSensorAccelerometer);
 
     bool IPlatformService.HasGps =>
-      MainActivity.Current.PackageManager.HasSystemFeature("android.hardware.location.gps");
+      MainActivity.Current.PackageManager.HasSystemFeature(Android.Content.PM.PackageManager.FeatureLocationGps);
 
     bool IPlatformService.HasMagnetometer =>
-      MainActivity.Current.PackageManager.HasSystemFeature("android.hardware.sensor.compass");
+      MainActivity.Current.PackageManager.HasSystemFeature(Android.Content.PM.PackageManager.FeatureSensorCompass);
 
     void IPlatformService.NavigateToStoreListing()
     {

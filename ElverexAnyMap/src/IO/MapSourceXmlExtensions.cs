@@ -27,7 +27,7 @@ namespace Elverex.AnyMap.IO
         public static void FromMapSourcesXmlFile(this List<MapSource> mapSources)
         {
             // Relative path, so the file is looked for under the current working directory.
-            mapSources.FromMapSourcesXmlFile(String.Format("{0}/MapSources.xml", "./MapSources"));
+            mapSources.FromMapSourcesXmlFile(String.Format("{0}/MapSources.xml", FilePaths.MapSources));
         }
 
         public static void FromMapSourcesXmlFile(this List<MapSource> mapSources, string path)
@@ -93,7 +93,7 @@ namespace Elverex.AnyMap.IO
 
         public static void ToMapSourcesXmlFile(this List<MapSource> mapSources)
         {
-            mapSources.ToMapSourcesXmlFile(String.Format("{0}/MapSources.xml", "./MapSources"));
+            mapSources.ToMapSourcesXmlFile(String.Format("{0}/MapSources.xml", FilePaths.MapSources));
         }
 
         public static void ToMapSourcesXmlFile(this List<MapSource> mapSources, string path)
@@ -150,7 +150,7 @@ namespace Elverex.AnyMap.IO
             mapSource.Name = reader.GetAttribute("name");
 
             // Default to world, if no region found
-            string regionCode = reader.GetAttribute("region") ?? "00";
+            string regionCode = reader.GetAttribute("region") ?? Common.GeographicRegions.World;
             // Falls back to the "00" region when the code is unknown; Region stays null if "00" is
             // also missing from the list.
             var regionsFound = App.Current.GeographicRegions.Where(r => r.Code == regionCode);
@@ -158,7 +158,7 @@ namespace Elverex.AnyMap.IO
                 mapSource.Region = regionsFound.FirstOrDefault();
             else
                 mapSource.Region =
-                    App.Current.GeographicRegions.Where(r => r.Code == "00").FirstOrDefault();
+                    App.Current.GeographicRegions.Where(r => r.Code == Common.GeographicRegions.World).FirstOrDefault();
 
             // Missing zoom limits become 1 and 15; a value that is not an integer throws
             // FormatException.
@@ -243,8 +243,8 @@ namespace Elverex.AnyMap.IO
         /// </summary>
         private static void ReadMapWmsService(WmsService service, XmlReader reader)
         {
-            service.Version = reader.GetAttribute("version") ?? "1.3.0";
-            service.Crs = reader.GetAttribute("crs") ?? "EPSG:4326";
+            service.Version = reader.GetAttribute("version") ?? WmsService.DefaultVersion;
+            service.Crs = reader.GetAttribute("crs") ?? WmsService.DefaultCrs;
         }
 
         private static void ReadMapZoomRange(MapZoomRange zoomRange, XmlReader reader)
@@ -319,7 +319,7 @@ namespace Elverex.AnyMap.IO
             writer.WriteAttributeString("name", mapSource.Name);
 
             // World region "00" is the default, so it is not written.
-            if (mapSource.Region.Code != "00")
+            if (mapSource.Region.Code != Common.GeographicRegions.World)
                 writer.WriteAttributeString("region", mapSource.Region.Code);
 
             // Zero is not written, and on read a missing value becomes the default of 1 or 15, not
@@ -367,9 +367,9 @@ namespace Elverex.AnyMap.IO
         {
             writer.WriteStartElement("WmsService");
             // Defaults 1.3.0 and EPSG:4326 match the read fallbacks, so they are left out.
-            if (service.Version != "1.3.0")
+            if (service.Version != WmsService.DefaultVersion)
                 writer.WriteAttributeString("version", service.Version);
-            if (service.Crs != "EPSG:4326")
+            if (service.Crs != WmsService.DefaultCrs)
                 writer.WriteAttributeString("crs", service.Crs);
             writer.WriteEndElement();
         }

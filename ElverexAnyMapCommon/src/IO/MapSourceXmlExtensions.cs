@@ -29,9 +29,9 @@ namespace Elverex.AnyMap.Common.IO
         {
             string xml;
 
-            using (var stream = new StreamReader(FileX.OpenRead(path)))
+            using (var reader = new StreamReader(FileX.OpenRead(path)))
             {
-                xml = stream.ReadToEnd();
+                xml = reader.ReadToEnd();
             }
 
             FromXmlString(mapSources, xml);
@@ -101,9 +101,9 @@ namespace Elverex.AnyMap.Common.IO
 
         public static void ToMapSourcesXmlFile(this List<MapSource> mapSources, string path)
         {
-            using (var stream = new StreamWriter(FileX.Create(path)))
+            using (var writer = new StreamWriter(FileX.Create(path)))
             {
-                stream.Write(ToXmlString(mapSources));
+                writer.Write(ToXmlString(mapSources));
             }
         }
 
@@ -159,7 +159,7 @@ namespace Elverex.AnyMap.Common.IO
             mapSource.Guid       = System.Guid.TryParse(reader.GetAttribute("guid"), out var guid) ? guid : System.Guid.Empty;
             mapSource.Projection = reader.GetAttribute("projection") ?? "EPSG:3857";
 
-            var regionCode = reader.GetAttribute("region") ?? "00";
+            var regionCode = reader.GetAttribute("region") ?? GeographicRegions.World;
             // An unknown region code falls back to the world region "00". If that is also absent,
             // Region ends up null.
             var region     = App.Current.GeographicRegions.Where(r => r.Code == regionCode).FirstOrDefault();
@@ -170,7 +170,7 @@ namespace Elverex.AnyMap.Common.IO
             }
             else
             {
-                mapSource.Region = App.Current.GeographicRegions.Where(r => r.Code == "00").FirstOrDefault();
+                mapSource.Region = App.Current.GeographicRegions.Where(r => r.Code == GeographicRegions.World).FirstOrDefault();
             }
 
             // Throws on non-numeric values. The defaults are 1 and 15.
@@ -184,10 +184,9 @@ namespace Elverex.AnyMap.Common.IO
                 mapSource.DefaultZoom = null;
             }
 
-            var type   = typeof(MapSourceType);
             var typeName = reader.GetAttribute("type") ?? MapSourceType.XYZ.ToString();
             // Parsed case-insensitively. An unknown name throws.
-            MapSourceType sourceType = (MapSourceType) Enum.Parse(type, typeName, true);
+            MapSourceType sourceType = (MapSourceType) Enum.Parse(typeof(MapSourceType), typeName, true);
             mapSource.MinVersion   = reader.GetAttribute("minversion");
             mapSource.DefaultLatitude  = null;
             mapSource.DefaultLongitude = null;
@@ -272,8 +271,8 @@ namespace Elverex.AnyMap.Common.IO
 
         private static void ReadMapWmsService(WmsService service, XmlReader reader)
         {
-            service.Version = reader.GetAttribute("version") ?? "1.3.0";
-            service.Crs     = reader.GetAttribute("crs") ?? "EPSG:4326";
+            service.Version = reader.GetAttribute("version") ?? WmsService.DefaultVersion;
+            service.Crs     = reader.GetAttribute("crs") ?? WmsService.DefaultCrs;
         }
 
 
@@ -285,9 +284,8 @@ namespace Elverex.AnyMap.Common.IO
             zoomRange.MinZoom = int.Parse(reader.GetAttribute("minzoom") ?? DEFAULT_MINZOOM);
             zoomRange.MaxZoom = int.Parse(reader.GetAttribute("maxzoom") ?? DEFAULT_MAXZOOM);
 
-            var type  = typeof(MapSourceType);
             var typeName = reader.GetAttribute("type") ?? MapSourceType.XYZ.ToString();
-            zoomRange.SourceType = (MapSourceType)Enum.Parse(type, typeName, true);
+            zoomRange.SourceType = (MapSourceType)Enum.Parse(typeof(MapSourceType), typeName, true);
 
             while (true)
             {
@@ -389,7 +387,7 @@ namespace Elverex.AnyMap.Common.IO
                 writer.WriteAttributeString("projection", mapSource.Projection);
             }
 
-            if (mapSource.Region.Code != "00")
+            if (mapSource.Region.Code != GeographicRegions.World)
             {
                 writer.WriteAttributeString("region", mapSource.Region.Code);
             }
@@ -450,12 +448,12 @@ namespace Elverex.AnyMap.Common.IO
         {
             writer.WriteStartElement("WmsService");
 
-            if (service.Version != "1.3.0")
+            if (service.Version != WmsService.DefaultVersion)
             {
                 writer.WriteAttributeString("version", service.Version);
             }
 
-            if (service.Crs != "EPSG:4326")
+            if (service.Crs != WmsService.DefaultCrs)
             {
                 writer.WriteAttributeString("crs", service.Crs);
             }
