@@ -48,13 +48,13 @@ namespace Android.OS
         {
             internal const BuildVersionCodes DefaultSdkInt = BuildVersionCodes.O;
 
-            private static volatile int s_sdkInt = (int)DefaultSdkInt;
+            private static volatile BuildVersionCodes s_sdkInt = DefaultSdkInt;
 
             /// <summary>The device's API level. Stand-in control: settable; default O (26).</summary>
             public static BuildVersionCodes SdkInt
             {
-                get => (BuildVersionCodes)s_sdkInt;
-                set => s_sdkInt = (int)value;
+                get => s_sdkInt;
+                set => s_sdkInt = value;
             }
         }
     }

@@ -202,7 +202,7 @@ namespace Xamarin.Forms.Platform.Android
                         {
                             continue;
                         }
-                        foreach (ExportRendererAttribute attribute in attributes.Cast<ExportRendererAttribute>())
+                        foreach (ExportRendererAttribute attribute in attributes)
                         {
                             map[attribute.ElementType] = attribute.RendererType;
                         }

@@ -259,13 +259,13 @@ namespace Android.Views
     [Register("android/view/Display", DoNotGenerateAcw = true)]
     public class Display : Java.Lang.Object
     {
-        private volatile int _rotation;
+        private volatile SurfaceOrientation _rotation;
 
         /// <summary>The screen's rotation from its natural orientation. Stand-in control: settable; default Rotation0.</summary>
         public SurfaceOrientation Rotation
         {
-            get => (SurfaceOrientation)_rotation;
-            set => _rotation = (int)value;
+            get => _rotation;
+            set => _rotation = value;
         }
     }
 

@@ -94,7 +94,7 @@ namespace AnyMap.Tests
         }
 
         [Fact]
-        public void WithoutSegmentsTracksKeepOnlyTheirNames()
+        public void WithoutSegmentsTracksKeepOnlyTheirNameAndDescription()
         {
             var file = Read(Gpx, false);
 

@@ -35,13 +35,13 @@ namespace AnyMap.Tests
         [Fact]
         public void OldAndroidVersionsGetTheirVariant()
         {
-            Build.VERSION.SdkInt = (BuildVersionCodes)18;
+            Build.VERSION.SdkInt = BuildVersionCodes.JellyBeanMr2;
             Assert.Contains("data-variant=\".android.pre19\"", ResourceFile.GetHtmlContent("map.html"));
 
             // The versions compare as numbers, so a one-digit version is older too.
             Build.VERSION.SdkInt = (BuildVersionCodes)9;
             Assert.Contains("data-variant=\".android.pre19\"", ResourceFile.GetHtmlContent("map.html"));
-            Build.VERSION.SdkInt = (BuildVersionCodes)19;
+            Build.VERSION.SdkInt = BuildVersionCodes.Kitkat;
             Assert.Contains("data-variant=\"\"", ResourceFile.GetHtmlContent("map.html"));
         }
 

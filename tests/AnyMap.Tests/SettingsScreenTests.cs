@@ -170,7 +170,7 @@ namespace AnyMap.Tests
             Assert.Empty(Forms.PendingAlerts);
             Assert.Single(Navigation.Navigation.NavigationStack);
             Assert.Equal("en-GB", App.Settings.Culture);
-            Assert.Equal((RunOnceFlags)0, App.RunOnce);
+            Assert.Equal(RunOnceFlags.None, App.RunOnce);
             Assert.False(File.Exists(Path.Combine(Fixture.FilesPath, "AppState.xml")));
         }
 
